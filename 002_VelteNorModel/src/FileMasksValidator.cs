@@ -1,0 +1,29 @@
+using System;
+
+namespace VelteNor.Model
+{
+    public static class FileMasksValidator
+    {
+        /// <summary>
+        /// Returns null when every ';'-separated mask builds a SearchPattern, otherwise the message
+        /// of the first failure. Empty entries are skipped.
+        /// </summary>
+        public static string Validate(string masks)
+        {
+            try
+            {
+                var arrMasks = masks.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var item in arrMasks)
+                {
+                    var pattern = new SearchPattern(item.Trim(), true);
+                    pattern = null;
+                }
+            }
+            catch (Exception err)
+            {
+                return err.Message;
+            }
+            return null;
+        }
+    }
+}
