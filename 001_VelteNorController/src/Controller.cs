@@ -118,12 +118,12 @@ namespace VelteNor.Controller
             // validate options
             if (string.IsNullOrWhiteSpace(e.SearchPath))
             {
-                e.Error = ValidationError.SearchPathMissing;
+                e.Error = ValidationError.SearchFolderIsEmpty;
                 return;
             }
             if (!Directory.Exists(e.SearchPath))
             {
-                e.Error = ValidationError.SearchPathNonexistent;
+                e.Error = ValidationError.CannotFindSearchFolder;
                 return;
             }
             // The pattern is only checked as a regular expression when regex mode is on. Plain
@@ -133,7 +133,7 @@ namespace VelteNor.Controller
                 var message = RegexTextSearcher.Validate(e.SearchString);
                 if (!string.IsNullOrEmpty(message))
                 {
-                    e.Error = ValidationError.SearchStringInvalidRegEx;
+                    e.Error = ValidationError.InvalidSearchString;
                     e.ErrorMessage = message;
                     return;
                 }
@@ -143,7 +143,7 @@ namespace VelteNor.Controller
                 var message = FileMasksValidator.Validate(e.IncludeMasks);
                 if (!string.IsNullOrEmpty(message))
                 {
-                    e.Error = ValidationError.IncludeMasksInvalidRegEx;
+                    e.Error = ValidationError.InvalidIncludeMasks;
                     e.ErrorMessage = message;
                     return;
                 }
@@ -153,7 +153,7 @@ namespace VelteNor.Controller
                 var message = FileMasksValidator.Validate(e.ExcludeMasks);
                 if (!string.IsNullOrEmpty(message))
                 {
-                    e.Error = ValidationError.ExcludeMasksInvalidRegEx;
+                    e.Error = ValidationError.InvalidExcludeMasks;
                     e.ErrorMessage = message;
                 }
             }
@@ -250,6 +250,9 @@ namespace VelteNor.Controller
                     {
                         // do nothing
                     }
+                    // The iterators may have reported before the drain ended, so completion is
+                    // checked again now that the queue is empty.
+                    CheckSearchCompleted();
                 }
             }
         }
@@ -354,9 +357,9 @@ namespace VelteNor.Controller
         {
             IResultsExporter exp = null;
             // determine the export type
-            if (e.FileFormat == ResultsFileFormat.XMLFile) exp = new XMLExporter();
-            if (e.FileFormat == ResultsFileFormat.HTMLFile) exp = new HTMLExporter();
-            if (e.FileFormat == ResultsFileFormat.TextFile) exp = new TextExporter();
+            if (e.FileFormat == ResultsFileFormat.XML) exp = new XMLExporter();
+            if (e.FileFormat == ResultsFileFormat.HTML) exp = new HTMLExporter();
+            if (e.FileFormat == ResultsFileFormat.Text) exp = new TextExporter();
 
             // export the results
             if (exp != null) exp.Save(e);
@@ -386,7 +389,7 @@ namespace VelteNor.Controller
         /// Unsubscribing from the publisher stops handlers from running on a disposed controller.
         /// Each service's references are cleared before that service is disposed.
         /// </summary>
-        private void Dispose()
+        public new void Dispose()
         {
             if (EventPublisher != null)
             {
@@ -420,7 +423,7 @@ namespace VelteNor.Controller
                 _lineIterators = null;
             }
 
-            ((IDisposable)_fileAnalyzer).Dispose();
+            ((IDisposable)_fileAnalyzer)?.Dispose();
             _fileAnalyzer = null;
 
             base.Dispose();

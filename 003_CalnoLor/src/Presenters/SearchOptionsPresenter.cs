@@ -196,22 +196,21 @@ namespace CalnoLor.Presenters
                 _eventPublisher.ValidateOptions(this, e);
                 // On any validation error the method returns before any history or configuration
                 // is changed, so a failed start saves nothing.
-                if (e.Error != ValidationError.Valid)
+                if (e.Error != ValidationError.NoError)
                 {
                     string err = null;
-                    // A ValidationError value not listed here leaves err null, and that null is
-                    // passed to the message box.
+                    // Every error value has its own message here.
                     switch (e.Error)
                     {
-                        case ValidationError.NoFolder:
+                        case ValidationError.SearchFolderIsEmpty:
                             err = SearchOptionsRes.FolderEmpty; break;
-                        case ValidationError.InvalidFolder:
+                        case ValidationError.CannotFindSearchFolder:
                             err = SearchOptionsRes.CannotFindFolder; break;
-                        case ValidationError.InvalidRegEx:
+                        case ValidationError.InvalidSearchString:
                             err = string.Format(SearchOptionsRes.RegExError, e.ErrorMessage); break;
-                        case ValidationError.InvalidIncMasks:
+                        case ValidationError.InvalidIncludeMasks:
                             err = string.Format(SearchOptionsRes.IncMasksError, e.ErrorMessage); break;
-                        case ValidationError.InvalidExcMasks:
+                        case ValidationError.InvalidExcludeMasks:
                             err = string.Format(SearchOptionsRes.ExcMasksError, e.ErrorMessage); break;
                     }
                     MsgBox.ShowError(err);

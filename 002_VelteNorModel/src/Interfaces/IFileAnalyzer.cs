@@ -1,0 +1,7 @@
+namespace VelteNor.Model.Interfaces
+{
+    public interface IFileAnalyzer
+    {
+        bool IsTextFile(string file, string extension);
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using VelteNor.Common;
+using VelteNor.Common.Interfaces;
+using VelteNor.Common.Types;
+using VelteNor.Model.Interfaces;
+
+namespace VelteNor.Model
+{
+    /// <summary>
+    /// Takes files from FilesToSearch on its own thread until the queue is complete or Stop is
+    /// called, and raises Linesfound for each file that has matches. TextSearchCompleted is raised
+    /// once when the thread ends.
+    /// </summary>
+    public class LineIterator : ILineIterator, IDisposable
+    {
+        private IEventPublisher _eventPublisher;
+        private CancellationTokenSource _cancel;
+
+        public LineIterator(IServiceProvider serviceProvider)
+        {
+            _eventPublisher = serviceProvider.GetService<IEventPublisher>();
+        }
+
+        public ITextSearcher TextSearcher { get; set; }
+        public BlockingCollection<FileToSearch> FilesToSearch { get; set; }
+
+        public void Start()
+        {
+            // Each run keeps its own queue and token, so a new search never shares them with the
+            // thread of the one before.
+            var files = FilesToSearch;
+            var cancel = new CancellationTokenSource();
+            _cancel = cancel;
+            new Thread(() => Run(files, cancel.Token)) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            var cancel = _cancel;
+            if (cancel != null) cancel.Cancel();
+        }
+
+        private void Run(BlockingCollection<FileToSearch> files, CancellationToken token)
+        {
+            var eventPublisher = _eventPublisher;
+            try
+            {
+                foreach (var file in files.GetConsumingEnumerable(token))
+                {
+                    if (token.IsCancellationRequested) break;
+                    SearchFile(eventPublisher, file, token);
+                }
+            }
+            catch (OperationCanceledException)
+            {
+            }
+            catch (Exception err)
+            {
+                eventPublisher.HandleException(this, new UnhandledExceptionEventArgs(err, false));
+            }
+            finally
+            {
+                eventPublisher.TextSearchCompleted(this);
+            }
+        }
+
+        private void SearchFile(IEventPublisher eventPublisher, FileToSearch file, CancellationToken token)
+        {
+            var lines = new List<Line>();
+            try
+            {
+                using (var reader = new StreamReader(new FileStream(file.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Default, true))
+                {
+                    string content;
+                    int lineNumber = 0;
+                    while ((content = reader.ReadLine()) != null && !token.IsCancellationRequested)
+                    {
+                        lineNumber++;
+                        var lineStats = TextSearcher.Search(content);
+                        if (lineStats.Count > 0)
+                        {
+                            lines.Add(new Line { Content = content, LineNumber = lineNumber, LineStats = lineStats, TrimmedLength = content.Trim().Length });
+                        }
+                    }
+                }
+            }
+            catch (Exception err) when (err is IOException || err is UnauthorizedAccessException)
+            {
+                eventPublisher.SearchFailed(this, new SearchFailedEventArgs(file.FileName, err.Message));
+                return;
+            }
+            if (lines.Count > 0 && !token.IsCancellationRequested)
+            {
+                eventPublisher.Linesfound(this, new LinesFoundEventArgs(file.SearchIndex, file.FileName, lines));
+            }
+        }
+
+        public void Dispose()
+        {
+            Stop();
+            _eventPublisher = null;
+        }
+    }
+}
