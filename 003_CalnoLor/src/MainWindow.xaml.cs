@@ -153,7 +153,7 @@ namespace CalnoLor
         {
             // When the window is maximized, the saved bounds are left unchanged, so the previous
             // normal position is restored next time.
-            if (this.WindowState == WindowState.Maximized)
+            if (this.WindowState == System.Windows.WindowState.Maximized)
             {
                 Global.Configuration.WindowState = VelteNor.Model.Types.WindowState.Maximized;
             }
