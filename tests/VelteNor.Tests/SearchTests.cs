@@ -134,16 +134,16 @@ namespace VelteNor.Tests
             var gate = new ManualResetEventSlim();
             _engine.Publisher.OnFileSearchCompleted += (s, e) => walked.Set();
             _engine.Publisher.OnLinesFound += (s, e) => gate.Wait();
+            // Runs after the controller has handled the stop, so the iterators that wait in the
+            // gate go on only once they are stopped.
+            _engine.Publisher.OnStopSearch += (s, e) => gate.Set();
 
             _engine.Start(new StartSearchEventArgs { SearchString = "hit" });
             Assert.True(walked.Wait(TimeSpan.FromSeconds(20)));
-            var stopping = new Thread(() => _engine.Publisher.StopSearch());
-            stopping.Start();
-            gate.Set();
-            stopping.Join();
+            _engine.Publisher.StopSearch();
 
             _engine.WaitCompleted();
-            Assert.True(_engine.LinesFound.Count < 200);
+            Assert.True(_engine.LinesFound.Count <= 2);
             Assert.Equal(2, _engine.TextSearchCompletedCount);
 
             var completed = _engine.Search(new StartSearchEventArgs { SearchString = "hit" });

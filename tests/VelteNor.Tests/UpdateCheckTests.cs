@@ -62,13 +62,13 @@ namespace VelteNor.Tests
         }
 
         [Fact]
-        public void AnUnreadableRequestGetsASoapFault()
+        public async System.Threading.Tasks.Task AnUnreadableRequestGetsASoapFault()
         {
             using (var http = new HttpClient())
             {
-                var response = http.PostAsync(_address, new StringContent("<not-soap/>", Encoding.UTF8, "text/xml")).Result;
+                var response = await http.PostAsync(_address, new StringContent("<not-soap/>", Encoding.UTF8, "text/xml"));
                 Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-                Assert.Contains("<faultcode>s:Client</faultcode>", response.Content.ReadAsStringAsync().Result);
+                Assert.Contains("<faultcode>s:Client</faultcode>", await response.Content.ReadAsStringAsync());
             }
             Assert.Throws<FaultException>(() => Check("not a version"));
         }
