@@ -50,14 +50,16 @@ namespace VelteNor.Model
             var eventPublisher = _eventPublisher;
             try
             {
-                foreach (var file in files.GetConsumingEnumerable(token))
+                FileToSearch file;
+                while (!token.IsCancellationRequested && !files.IsCompleted)
                 {
-                    if (token.IsCancellationRequested) break;
-                    SearchFile(eventPublisher, file, token);
+                    // A short wait without the token: a take that is cancelled holds an item back
+                    // for a moment, and the controller's drain of the queue would miss it.
+                    if (files.TryTake(out file, 100) && !token.IsCancellationRequested)
+                    {
+                        SearchFile(eventPublisher, file, token);
+                    }
                 }
-            }
-            catch (OperationCanceledException)
-            {
             }
             catch (Exception err)
             {

@@ -101,6 +101,22 @@ namespace VelteNor.Tests
         }
 
         [Fact]
+        public void UnreadableFoldersAndFilesAreReportedAndTheSearchGoesOn()
+        {
+            _engine.Write("a.txt", "hit\n");
+            File.CreateSymbolicLink(Path.Combine(_engine.Root, "gone.txt"), Path.Combine(_engine.Root, "missing.txt"));
+            var failed = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            _engine.Publisher.OnSearchFailed += (s, e) => failed.Enqueue(Path.GetFileName(e.Path));
+
+            var completed = _engine.Search(new StartSearchEventArgs { SearchString = "hit" });
+            Assert.Equal(1, completed.FilesFound);
+            Assert.Equal(new[] { "gone.txt" }, failed);
+
+            _engine.Search(new StartSearchEventArgs { SearchString = "hit", SearchFolder = Path.Combine(_engine.Root, "none") });
+            Assert.Equal(new[] { "gone.txt", "none" }, failed);
+        }
+
+        [Fact]
         public void StopWhileWalkingFoldersCompletesOnceAndTheNextSearchRuns()
         {
             for (int i = 0; i < 30; i++)
