@@ -16,8 +16,8 @@ namespace VelteNor.Model
     /// </summary>
     public class FileSearcher : IFileSearcher, IDisposable
     {
-        private IEventPublisher _eventPublisher;
-        private IConfiguration _configuration;
+        private readonly IEventPublisher _eventPublisher;
+        private readonly IConfiguration _configuration;
         private volatile bool _stopped;
         private long _searchIndex;
         private List<SearchPattern> _includePatterns;
@@ -145,11 +145,12 @@ namespace VelteNor.Model
                 .ToList();
         }
 
+        /// <summary>
+        /// Only stops: a walk that is still running goes on using the services until it ends.
+        /// </summary>
         public void Dispose()
         {
             Stop();
-            _eventPublisher = null;
-            _configuration = null;
         }
     }
 }

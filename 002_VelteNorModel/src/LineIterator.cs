@@ -18,7 +18,7 @@ namespace VelteNor.Model
     /// </summary>
     public class LineIterator : ILineIterator, IDisposable
     {
-        private IEventPublisher _eventPublisher;
+        private readonly IEventPublisher _eventPublisher;
         private CancellationTokenSource _cancel;
 
         public LineIterator(IServiceProvider serviceProvider)
@@ -47,7 +47,6 @@ namespace VelteNor.Model
 
         private void Run(BlockingCollection<FileToSearch> files, CancellationToken token)
         {
-            var eventPublisher = _eventPublisher;
             try
             {
                 FileToSearch file;
@@ -57,21 +56,21 @@ namespace VelteNor.Model
                     // for a moment, and the controller's drain of the queue would miss it.
                     if (files.TryTake(out file, 100) && !token.IsCancellationRequested)
                     {
-                        SearchFile(eventPublisher, file, token);
+                        SearchFile(file, token);
                     }
                 }
             }
             catch (Exception err)
             {
-                eventPublisher.HandleException(this, new UnhandledExceptionEventArgs(err, false));
+                _eventPublisher.HandleException(this, new UnhandledExceptionEventArgs(err, false));
             }
             finally
             {
-                eventPublisher.TextSearchCompleted(this);
+                _eventPublisher.TextSearchCompleted(this);
             }
         }
 
-        private void SearchFile(IEventPublisher eventPublisher, FileToSearch file, CancellationToken token)
+        private void SearchFile(FileToSearch file, CancellationToken token)
         {
             var lines = new List<Line>();
             try
@@ -93,19 +92,18 @@ namespace VelteNor.Model
             }
             catch (Exception err) when (err is IOException || err is UnauthorizedAccessException)
             {
-                eventPublisher.SearchFailed(this, new SearchFailedEventArgs(file.FileName, err.Message));
+                _eventPublisher.SearchFailed(this, new SearchFailedEventArgs(file.FileName, err.Message));
                 return;
             }
             if (lines.Count > 0 && !token.IsCancellationRequested)
             {
-                eventPublisher.Linesfound(this, new LinesFoundEventArgs(file.SearchIndex, file.FileName, lines));
+                _eventPublisher.Linesfound(this, new LinesFoundEventArgs(file.SearchIndex, file.FileName, lines));
             }
         }
 
         public void Dispose()
         {
             Stop();
-            _eventPublisher = null;
         }
     }
 }
