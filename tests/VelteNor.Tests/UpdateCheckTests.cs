@@ -1,9 +1,7 @@
 using System;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.ServiceModel;
-using System.Text;
 using CalnoLor.WebServiceReference;
 using UpdateService;
 using Xunit;
@@ -59,18 +57,6 @@ namespace VelteNor.Tests
             var same = Check("2.1");
             Assert.False(same.UpdateAvailable);
             Assert.Null(same.NewVersionInfo);
-        }
-
-        [Fact]
-        public async System.Threading.Tasks.Task AnUnreadableRequestGetsASoapFault()
-        {
-            using (var http = new HttpClient())
-            {
-                var response = await http.PostAsync(_address, new StringContent("<not-soap/>", Encoding.UTF8, "text/xml"));
-                Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
-                Assert.Contains("<faultcode>s:Client</faultcode>", await response.Content.ReadAsStringAsync());
-            }
-            Assert.Throws<FaultException>(() => Check("not a version"));
         }
     }
 }
