@@ -176,6 +176,7 @@ namespace ICSharpCode.AvalonEdit
         /// </summary>
         public class TextView
         {
+            private static readonly char[] LineBreaks = { '\r', '\n' };
             private readonly TextEditor _editor;
             private readonly TextArea _textArea;
 
@@ -203,7 +204,7 @@ namespace ICSharpCode.AvalonEdit
                 int lineNumber = 0;
                 while (offset <= text.Length)
                 {
-                    int end = text.IndexOfAny(new[] { '\r', '\n' }, offset);
+                    int end = text.IndexOfAny(LineBreaks, offset);
                     if (end < 0) end = text.Length;
                     var line = new DocumentLine(++lineNumber, offset, end - offset);
                     document.Blocks.Add(BuildParagraph(text, line));

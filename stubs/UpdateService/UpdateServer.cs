@@ -9,7 +9,6 @@
 // (PREFIX defaults to http://localhost:8733/, the address in 003_CalnoLor/App.config).
 using System;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -113,8 +112,9 @@ namespace UpdateService
             Guid.Parse((string)checkUpdate.Element(Contract + "id") ?? string.Empty);
             var currentVersion = Version.Parse((string)checkUpdate.Element(Contract + "currentVersion") ?? string.Empty);
 
-            var result = new XElement(Contract + "CheckUpdateResult", new XElement(Contract + "UpdateAvailable", _latestVersion > currentVersion ? "true" : "false"));
-            if (_latestVersion > currentVersion)
+            var updateAvailable = _latestVersion > currentVersion;
+            var result = new XElement(Contract + "CheckUpdateResult", new XElement(Contract + "UpdateAvailable", updateAvailable ? "true" : "false"));
+            if (updateAvailable)
             {
                 result.Add(new XElement(Contract + "NewVersionInfo", _description));
             }
