@@ -241,18 +241,23 @@ namespace VelteNor.Controller
                 }
 
                 // release the resources not freed because the thread pool has been stopped
-                if (_files != null && _files.IsAddingCompleted && !_files.IsCompleted)
+                // The completion check takes the same lock, so the queue is not disposed while it
+                // is drained.
+                lock (this)
                 {
-                    // Consuming the remaining items empties the collection, so IsCompleted becomes
-                    // true and the completion check can pass. The loop only runs once adding has
-                    // finished, so it cannot block waiting for new files.
-                    foreach (var i in _files.GetConsumingEnumerable())
+                    if (_files != null && _files.IsAddingCompleted && !_files.IsCompleted)
                     {
-                        // do nothing
+                        // Consuming the remaining items empties the collection, so IsCompleted becomes
+                        // true and the completion check can pass. The loop only runs once adding has
+                        // finished, so it cannot block waiting for new files.
+                        foreach (var i in _files.GetConsumingEnumerable())
+                        {
+                            // do nothing
+                        }
+                        // The iterators may have reported before the drain ended, so completion is
+                        // checked again now that the queue is empty.
+                        CheckSearchCompleted();
                     }
-                    // The iterators may have reported before the drain ended, so completion is
-                    // checked again now that the queue is empty.
-                    CheckSearchCompleted();
                 }
             }
         }
@@ -290,17 +295,22 @@ namespace VelteNor.Controller
 
         private void eventPublisher_OnFileSearchCompleted(object sender, EventArgs e)
         {
-            // indicate that no more files will be put into the files collection
-            _files.CompleteAdding();
-
-            // After a cancel the iterators no longer take files, so the leftovers are removed here
-            // instead.
-            if (_searchCanceled)
+            // The completion check takes the same lock, so the queue is not disposed while it is
+            // drained.
+            lock (this)
             {
-                // release the remaining pending files because they will not be processed by the text searcher instances
-                foreach (var i in _files.GetConsumingEnumerable())
+                // indicate that no more files will be put into the files collection
+                _files.CompleteAdding();
+
+                // After a cancel the iterators no longer take files, so the leftovers are removed here
+                // instead.
+                if (_searchCanceled)
                 {
-                    // do nothing
+                    // release the remaining pending files because they will not be processed by the text searcher instances
+                    foreach (var i in _files.GetConsumingEnumerable())
+                    {
+                        // do nothing
+                    }
                 }
             }
 
