@@ -6,11 +6,13 @@
 // request that it cannot read gets a SOAP fault.
 //
 // Start: dotnet run --project stubs/UpdateService -- LATEST_VERSION "DESCRIPTION" [PREFIX]
-// (PREFIX defaults to http://localhost:8733/, the address in 003_CalnoLor/App.config).
+// (PREFIX defaults to http://localhost:8733/, the address in 003_CalnoLor/App.config). It serves
+// until Enter is pressed in its terminal, or, without one, until it is ended.
 using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Xml.Linq;
@@ -28,7 +30,7 @@ namespace UpdateService
 
         public UpdateServer(string prefix, Version latestVersion, string description)
         {
-            _latestVersion = latestVersion;
+            _latestVersion = Plain(latestVersion);
             _description = description;
             _listener.Prefixes.Add(prefix);
         }
@@ -46,7 +48,11 @@ namespace UpdateService
             {
                 server.Start();
                 Console.WriteLine("Update service listening on {0}; press Enter to stop.", prefix);
-                Console.ReadLine();
+                // ReadLine returns null at once when standard input is closed (no terminal).
+                if (Console.ReadLine() == null)
+                {
+                    Thread.Sleep(Timeout.Infinite);
+                }
             }
         }
 
@@ -110,7 +116,7 @@ namespace UpdateService
             var checkUpdate = request.Root?.Element(Soap + "Body")?.Element(Contract + "CheckUpdate")
                               ?? throw new FormatException("The request holds no CheckUpdate element.");
             Guid.Parse((string)checkUpdate.Element(Contract + "id") ?? string.Empty);
-            var currentVersion = Version.Parse((string)checkUpdate.Element(Contract + "currentVersion") ?? string.Empty);
+            var currentVersion = Plain(Version.Parse((string)checkUpdate.Element(Contract + "currentVersion") ?? string.Empty));
 
             var updateAvailable = _latestVersion > currentVersion;
             var result = new XElement(Contract + "CheckUpdateResult", new XElement(Contract + "UpdateAvailable", updateAvailable ? "true" : "false"));
@@ -119,6 +125,14 @@ namespace UpdateService
                 result.Add(new XElement(Contract + "NewVersionInfo", _description));
             }
             return new XElement(Contract + "CheckUpdateResponse", result);
+        }
+
+        /// <summary>
+        /// The version with its missing parts as 0, so that 2.1.0 and 2.1.0.0 compare equal.
+        /// </summary>
+        private static Version Plain(Version version)
+        {
+            return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
         }
 
         public void Dispose()

@@ -1,6 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using CalnoLor.WebServiceReference;
 using UpdateService;
@@ -8,53 +12,49 @@ using Xunit;
 
 namespace VelteNor.Tests
 {
-    public sealed class UpdateCheckTests : IDisposable
+    public sealed class UpdateCheckTests
     {
-        private readonly string _address;
-        private readonly UpdateServer _server;
-
-        public UpdateCheckTests()
+        /// <summary>
+        /// Asks a stand-in started with the given latest version as ServicesSoapClient does for
+        /// MainWindowPresenter.CheckForUpdates: BeginCheckUpdate, then EndCheckUpdate, on the
+        /// ServicesSoap contract.
+        /// </summary>
+        private static UpdateResult Check(Version latestVersion, string currentVersion)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            _address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            var address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
             probe.Stop();
-            _server = new UpdateServer(_address, new Version(2, 1), "Version 2.1 is out");
-            _server.Start();
-        }
-
-        public void Dispose()
-        {
-            _server.Dispose();
-        }
-
-        /// <summary>
-        /// Asks as ServicesSoapClient does for MainWindowPresenter.CheckForUpdates: BeginCheckUpdate,
-        /// then EndCheckUpdate, on the ServicesSoap contract.
-        /// </summary>
-        private UpdateResult Check(string currentVersion)
-        {
-            var factory = new ChannelFactory<ServicesSoap>(new BasicHttpBinding(), new EndpointAddress(_address));
-            try
+            using (var server = new UpdateServer(address, latestVersion, "What the new version brings"))
             {
-                var channel = factory.CreateChannel();
-                var request = new CheckUpdateRequest(new CheckUpdateRequestBody(Guid.NewGuid(), currentVersion));
-                return channel.EndCheckUpdate(channel.BeginCheckUpdate(request, null, null)).Body.CheckUpdateResult;
-            }
-            finally
-            {
-                factory.Abort();
+                server.Start();
+                var factory = new ChannelFactory<ServicesSoap>(new BasicHttpBinding(), new EndpointAddress(address));
+                try
+                {
+                    var channel = factory.CreateChannel();
+                    var request = new CheckUpdateRequest(new CheckUpdateRequestBody(Guid.NewGuid(), currentVersion));
+                    return channel.EndCheckUpdate(channel.BeginCheckUpdate(request, null, null)).Body.CheckUpdateResult;
+                }
+                finally
+                {
+                    factory.Abort();
+                }
             }
         }
 
         [Fact]
-        public void TheClientLearnsOfANewerVersionOnly()
+        public void TheBuiltProgramLearnsOfANewerVersionOnly()
         {
-            var newer = Check("1.9.0.0");
-            Assert.True(newer.UpdateAvailable);
-            Assert.Equal("Version 2.1 is out", newer.NewVersionInfo);
+            var exe = typeof(UpdateCheckTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(x => x.Key == "CalnoLorExe").Value;
+            var info = FileVersionInfo.GetVersionInfo(Path.GetFullPath(exe.Replace('\\', Path.DirectorySeparatorChar)));
+            var fileVersion = Version.Parse(info.FileVersion);
 
-            var same = Check("2.1");
+            var newer = Check(new Version(fileVersion.Major + 1, 0, 0, 0), info.ProductVersion);
+            Assert.True(newer.UpdateAvailable);
+            Assert.Equal("What the new version brings", newer.NewVersionInfo);
+
+            // The same version, as the file version gives it with all four parts.
+            var same = Check(fileVersion, info.ProductVersion);
             Assert.False(same.UpdateAvailable);
             Assert.Null(same.NewVersionInfo);
         }
