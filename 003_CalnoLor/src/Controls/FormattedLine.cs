@@ -94,7 +94,7 @@ namespace CalnoLor.Controls
                     }
                     else if (firstIndex < leadingTabs)
                     {
-                        leadingTabs -= firstIndex;
+                        leadingTabs = firstIndex;
                     }
                 }
 

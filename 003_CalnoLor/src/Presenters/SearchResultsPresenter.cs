@@ -143,7 +143,8 @@ namespace CalnoLor.Presenters
 
             RemoveCmd = new DelegateCommand<object>(x =>
             {
-                if (SelectedItem is SearchedFile)
+                // In multi-select mode the checked files go, whatever row is selected.
+                if (CanMultiSelect || SelectedItem is SearchedFile)
                 {
                     if (CanMultiSelect)
                     {

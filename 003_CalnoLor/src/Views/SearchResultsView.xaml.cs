@@ -217,6 +217,12 @@ namespace CalnoLor.Views
             m.IsOpen = true;
         }
 
+        private void tview_ContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            // A fresh menu (x:Shared="False") for each opening asks the commands anew.
+            this.tview.ContextMenu = (ContextMenu)this.Resources["mnuOptions"];
+        }
+
         private void UserControl_PreviewKeyUp(object sender, KeyEventArgs e)
         {
             // The modifiers must be Control alone, so Ctrl+Shift+Arrow does nothing. Each command
