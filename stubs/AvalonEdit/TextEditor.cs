@@ -11,7 +11,9 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Threading;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Rendering;
 
@@ -56,11 +58,26 @@ namespace ICSharpCode.AvalonEdit
         }
 
         /// <summary>
-        /// Brings the line (1-based) into view; throws ArgumentOutOfRangeException past the text.
+        /// Brings the line (1-based) into view once layout has run, so also right after a new
+        /// text; throws ArgumentOutOfRangeException past the text.
         /// </summary>
         public void ScrollTo(int line, int column)
         {
-            TextArea.TextView.GetParagraph(line).BringIntoView();
+            var paragraph = TextArea.TextView.GetParagraph(line);
+            Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(paragraph.BringIntoView));
+        }
+
+        /// <summary>
+        /// The keyboard focus that the editor itself gets goes on to the text.
+        /// </summary>
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            if (e.NewFocus == this)
+            {
+                e.Handled = true;
+                TextArea.Focus();
+            }
         }
     }
 
@@ -111,6 +128,14 @@ namespace ICSharpCode.AvalonEdit
             set { Move(_line, value); }
         }
 
+        /// <summary>
+        /// Puts the caret back where it was after its line has been restyled.
+        /// </summary>
+        internal void Restore()
+        {
+            Move(_line, _column);
+        }
+
         private void Move(int line, int column)
         {
             var paragraph = _textArea.TextView.GetParagraph(line);
@@ -138,11 +163,53 @@ namespace ICSharpCode.AvalonEdit
         public static class FileReader
         {
             /// <summary>
-            /// A reader that takes the encoding from a byte order mark, else the given one.
+            /// A reader that takes the encoding from a byte order mark; else UTF-8 when the bytes
+            /// are valid UTF-8, else the given encoding, but never UTF-16 or UTF-32 without a mark
+            /// (Encoding.Default instead).
             /// </summary>
             public static StreamReader OpenStream(Stream stream, Encoding defaultEncoding)
             {
-                return new StreamReader(stream, defaultEncoding, true);
+                var bytes = new MemoryStream();
+                stream.CopyTo(bytes);
+                var buffer = bytes.ToArray();
+                bytes.Position = 0;
+                var encoding = defaultEncoding;
+                if (!HasByteOrderMark(buffer))
+                {
+                    if (IsUtf8(buffer))
+                    {
+                        encoding = Encoding.UTF8;
+                    }
+                    else if (encoding is UnicodeEncoding || encoding is UTF32Encoding)
+                    {
+                        encoding = Encoding.Default;
+                    }
+                }
+                return new StreamReader(bytes, encoding, true);
+            }
+
+            private static bool HasByteOrderMark(byte[] bytes)
+            {
+                return StartsWith(bytes, 0xEF, 0xBB, 0xBF) || StartsWith(bytes, 0xFF, 0xFE) || StartsWith(bytes, 0xFE, 0xFF)
+                       || StartsWith(bytes, 0x00, 0x00, 0xFE, 0xFF);
+            }
+
+            private static bool StartsWith(byte[] bytes, params byte[] mark)
+            {
+                return bytes.Length >= mark.Length && mark.Select((x, i) => bytes[i] == x).All(x => x);
+            }
+
+            private static bool IsUtf8(byte[] bytes)
+            {
+                try
+                {
+                    new UTF8Encoding(false, true).GetCharCount(bytes);
+                    return true;
+                }
+                catch (DecoderFallbackException)
+                {
+                    return false;
+                }
             }
         }
     }
@@ -179,6 +246,8 @@ namespace ICSharpCode.AvalonEdit
             private static readonly char[] LineBreaks = { '\r', '\n' };
             private readonly TextEditor _editor;
             private readonly TextArea _textArea;
+            private string _shownText; // the text of the current document
+            private readonly List<DocumentLine> _lines = new List<DocumentLine>(); // its lines, a paragraph each
 
             public TextView(TextEditor editor, TextArea textArea)
             {
@@ -196,10 +265,32 @@ namespace ICSharpCode.AvalonEdit
                 return (Paragraph)blocks.ElementAt(line - 1);
             }
 
+            /// <summary>
+            /// A new text gets a new document, with the caret at its start. The same text keeps its
+            /// document: the lines whose look changes are restyled in place, so the caret and the
+            /// scrolled position stay.
+            /// </summary>
             public void Redraw()
             {
                 var text = _editor.Text;
+                if (text == _shownText)
+                {
+                    int index = 0;
+                    foreach (Paragraph paragraph in _textArea.Document.Blocks)
+                    {
+                        var line = _lines[index++];
+                        var parts = Colorize(line);
+                        // A plain line is one run, before and after.
+                        if (parts.Count == 0 && paragraph.Inlines.Count == 1) continue;
+                        paragraph.Inlines.Clear();
+                        AddInlines(paragraph, text, line, parts);
+                    }
+                    _textArea.Caret.Restore();
+                    return;
+                }
+
                 var document = new FlowDocument { PagePadding = new Thickness(2), FontFamily = _editor.FontFamily, FontSize = _editor.FontSize };
+                _lines.Clear();
                 int offset = 0;
                 int lineNumber = 0;
                 while (offset <= text.Length)
@@ -207,14 +298,19 @@ namespace ICSharpCode.AvalonEdit
                     int end = text.IndexOfAny(LineBreaks, offset);
                     if (end < 0) end = text.Length;
                     var line = new DocumentLine(++lineNumber, offset, end - offset);
-                    document.Blocks.Add(BuildParagraph(text, line));
+                    _lines.Add(line);
+                    var paragraph = new Paragraph { Margin = new Thickness(0) };
+                    AddInlines(paragraph, text, line, Colorize(line));
+                    document.Blocks.Add(paragraph);
                     if (end == text.Length) break;
                     offset = end + (text[end] == '\r' && end + 1 < text.Length && text[end + 1] == '\n' ? 2 : 1);
                 }
                 _textArea.Document = document;
+                _shownText = text;
+                _textArea.Caret.Line = 1;
             }
 
-            private Paragraph BuildParagraph(string text, DocumentLine line)
+            private List<VisualLineElement> Colorize(DocumentLine line)
             {
                 var parts = new List<VisualLineElement>();
                 var typeface = new Typeface(_editor.FontFamily, _editor.FontStyle, _editor.FontWeight, _editor.FontStretch);
@@ -222,8 +318,11 @@ namespace ICSharpCode.AvalonEdit
                 {
                     transformer.Colorize(line, typeface, parts);
                 }
+                return parts;
+            }
 
-                var paragraph = new Paragraph { Margin = new Thickness(0) };
+            private static void AddInlines(Paragraph paragraph, string text, DocumentLine line, List<VisualLineElement> parts)
+            {
                 int position = line.Offset;
                 foreach (var part in parts.Where(x => x.EndOffset > x.StartOffset).OrderBy(x => x.StartOffset))
                 {
@@ -236,7 +335,6 @@ namespace ICSharpCode.AvalonEdit
                     position = part.EndOffset;
                 }
                 paragraph.Inlines.Add(new Run(text.Substring(position, line.EndOffset - position)));
-                return paragraph;
             }
         }
 
