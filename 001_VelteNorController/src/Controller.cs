@@ -162,7 +162,11 @@ namespace VelteNor.Controller
         private void eventPublisher_OnValidateFile(object sender, ValidateFileEventArgs e)
         {
             // File.Exists comes first, so the analyzer is never asked about a path that does not
-            // exist.
+            // exist. A file can be checked before the first search, which builds the analyzer.
+            if (!_initialized)
+            {
+                Initialize();
+            }
             e.IsTextFile = File.Exists(e.Path) && _fileAnalyzer.IsTextFile(e.Path, null);
         }
 
@@ -171,7 +175,8 @@ namespace VelteNor.Controller
             // A new queue is made for every search, because a finished search disposes its queue
             // and sets it to null.
             _files = new BlockingCollection<FileToSearch>();
-            // The services are built once, on the first search, and reused after that.
+            // The services are built once, on the first search or file check, and reused after
+            // that.
             if (!_initialized)
             {
                 Initialize();
@@ -215,7 +220,9 @@ namespace VelteNor.Controller
 
             // Progress is first reported after 500 ms and then every 200 ms, on a thread pool
             // thread, until the search completes.
-            _tmrReportProgress = new Timer(x => RaiseReportProgress(),
+            // The completion check and Dispose release the queue and the timer under the same
+            // lock, so a late tick reports nothing.
+            _tmrReportProgress = new Timer(x => { lock (this) if (_tmrReportProgress != null) RaiseReportProgress(); },
                                            null,
                                            500,
                                            200);
@@ -399,8 +406,14 @@ namespace VelteNor.Controller
         /// Unsubscribing from the publisher stops handlers from running on a disposed controller.
         /// Each service's references are cleared before that service is disposed.
         /// </summary>
-        public new void Dispose()
+        protected override void Dispose(bool disposing)
         {
+            // A search stopped as its tab closes never completes here, so its timer stops now.
+            lock (this)
+            {
+                _tmrReportProgress?.Dispose();
+                _tmrReportProgress = null;
+            }
             if (EventPublisher != null)
             {
                 EventPublisher.OnValidateOptions -= eventPublisher_OnValidateOptions;
@@ -436,7 +449,7 @@ namespace VelteNor.Controller
             ((IDisposable)_fileAnalyzer)?.Dispose();
             _fileAnalyzer = null;
 
-            base.Dispose();
+            base.Dispose(disposing);
         }
         #endregion
     }

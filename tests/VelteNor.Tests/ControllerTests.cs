@@ -45,14 +45,16 @@ namespace VelteNor.Tests
             var text = _engine.Write("a.txt", "some text\r\nmore text\r\n");
             var binary = Path.Combine(_engine.Root, "b.txt");
             File.WriteAllBytes(binary, Enumerable.Range(0, 1024).Select(x => (byte)(x % 20)).ToArray());
-            _engine.Search(new StartSearchEventArgs { SearchString = "text" });
-
             Func<string, bool> isText = path =>
             {
                 var e = new ValidateFileEventArgs(path);
                 _engine.Publisher.ValidateFile(this, e);
                 return e.IsTextFile;
             };
+            // A file may be checked before the first search.
+            Assert.True(isText(text));
+
+            _engine.Search(new StartSearchEventArgs { SearchString = "text" });
             Assert.True(isText(text));
             Assert.False(isText(binary));
             Assert.False(isText(Path.Combine(_engine.Root, "missing.txt")));

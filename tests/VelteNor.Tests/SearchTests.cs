@@ -140,6 +140,35 @@ namespace VelteNor.Tests
         }
 
         [Fact]
+        public void ClosingATabWhileItsFoldersAreWalkedEndsTheProgressReports()
+        {
+            for (int i = 0; i < 30; i++)
+            {
+                _engine.Write("d" + i + "/f.txt", "hit\n");
+            }
+            var walking = new ManualResetEventSlim();
+            var gate = new ManualResetEventSlim();
+            int folders = 0;
+            _engine.Publisher.OnFolderChanged += (s, e) =>
+            {
+                if (Interlocked.Increment(ref folders) == 2) { walking.Set(); gate.Wait(); }
+            };
+            int reports = 0;
+            _engine.Publisher.OnReportProgress += (s, e) => Interlocked.Increment(ref reports);
+
+            // As SearchView.Dispose does: a forced stop, then the controller goes.
+            _engine.Start(new StartSearchEventArgs { SearchString = "hit", SubFolders = true });
+            Assert.True(walking.Wait(TimeSpan.FromSeconds(20)));
+            _engine.Publisher.StopSearch(true);
+            _engine.Controller.Dispose();
+            int reportsAtClose = reports;
+            gate.Set();
+
+            Thread.Sleep(1000);
+            Assert.Equal(reportsAtClose, reports);
+        }
+
+        [Fact]
         public void StopWhileReadingFilesCompletesOnceAndTheNextSearchRuns()
         {
             for (int i = 0; i < 200; i++)
