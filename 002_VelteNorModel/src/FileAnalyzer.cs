@@ -104,6 +104,8 @@ namespace VelteNor.Model
                                 // than the sample are judged by the head alone.
                                 var numToSeek = Math.Min(_configuration.TxtFileNumBytes, fs.Length - _configuration.TxtFileNumBytes);
                                 fs.Seek(numToSeek * -1, SeekOrigin.End);
+                                // The reader may still hold decoded characters of the head.
+                                sr.DiscardBufferedData();
                                 charsIgnoredReadDuringSeek = sr.Read(chars2, 0, chars2.Length);
 
                             }
