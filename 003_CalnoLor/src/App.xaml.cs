@@ -203,8 +203,9 @@ namespace CalnoLor
                 }
 
                 // Send is the highest dispatcher priority, so the dialog is shown ahead of other
-                // queued work. Shutdown(-1) sets the process exit code to -1.
-                this.Dispatcher.BeginInvoke(
+                // queued work. Shutdown(-1) sets the process exit code to -1. Invoke waits for the
+                // dialog, as the runtime ends the process once another thread's handler returns.
+                this.Dispatcher.Invoke(
                     new Action(
                         () =>
                             {

@@ -83,10 +83,9 @@ namespace CalnoLor.Controls
             {
                 // remove the leading tabs and correct the offsets as well
                 int leadingTabs = _text.TakeWhile(x => x == ' ' || x == '\t').Count();
-                if (leadingTabs > 0)
+                // With no stats, all the leading whitespace goes.
+                if (leadingTabs > 0 && _lineStats.Count > 0)
                 {
-                    // Min throws on an empty stats list, which happens here only when the text has
-                    // leading whitespace.
                     int firstIndex = _lineStats.Min(lineStat => lineStat.Offset);
                     if (firstIndex == 0)
                     {
@@ -111,6 +110,10 @@ namespace CalnoLor.Controls
                     // Offsets are shifted by the number of characters removed above.
                     _formattedText.SetFontWeight(FontWeights.Bold, lineStat.Offset - leadingTabs, lineStat.Length);
                 }
+
+                // A control already laid out shows the new text at its new size.
+                InvalidateMeasure();
+                InvalidateVisual();
             }
         }
 

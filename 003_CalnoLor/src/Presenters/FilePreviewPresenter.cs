@@ -123,7 +123,7 @@ namespace CalnoLor.Presenters
                     _fileLoadErrorOld = _fileLoadError;
                     this.FileLoadError = null;
                 }
-                else if (!string.IsNullOrEmpty(_fileLoadErrorOld))
+                else if (value == false && !string.IsNullOrEmpty(_fileLoadErrorOld))
                 {
                     this.FileLoadError = _fileLoadErrorOld;
                     _fileLoadErrorOld = null;
@@ -184,6 +184,7 @@ namespace CalnoLor.Presenters
             // Clear errors.
             this.SearchErrorList.Clear();
             this.FileLoadError = null;
+            _fileLoadErrorOld = null;
         }
 
         private void _eventPublisher_OnFileSelected(object sender, FileSelectedEventArgs e)
@@ -205,6 +206,7 @@ namespace CalnoLor.Presenters
         private void UpdateFileProperties(string fileName)
         {
             this.FileLoadError = null;
+            _fileLoadErrorOld = null;
             // The file is checked only when it differs from the one already shown. Reselecting the
             // same file skips the checks, but its old error is still cleared above.
             if (this.FullFileName != fileName)

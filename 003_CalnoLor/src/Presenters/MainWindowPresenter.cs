@@ -77,13 +77,14 @@ namespace CalnoLor.Presenters
                     try
                     {
                         WSR.UpdateResult up = client.EndCheckUpdate(async);
+                        client.Close();
                         if (up.UpdateAvailable)
                         {
                             _newVersionInfo = up.NewVersionInfo;
                             IsUpdateAvailable = true;
                         }
                     }
-                    catch { }
+                    catch { client.Abort(); }
                     return;
                 }, null);
             }
@@ -128,6 +129,8 @@ namespace CalnoLor.Presenters
             Tabs.Add(new TabInfo { Header = "Search " + _tabCount, Index = _tabCount });
             SelectedIndex = Tabs.Count - 1; //select the new tab
             CloseTabCommand.RaiseCanExecuteChanged();
+            CloseAllButThisTabCommand.RaiseCanExecuteChanged();
+            CloseAllTabsCommand.RaiseCanExecuteChanged();
         }
 
         private void ExecuteCloseTab(int? tabIndex)
@@ -142,6 +145,8 @@ namespace CalnoLor.Presenters
                 // when tabs are removed.
                 Tabs.Remove(tabInfo);
                 CloseTabCommand.RaiseCanExecuteChanged();
+                CloseAllButThisTabCommand.RaiseCanExecuteChanged();
+                CloseAllTabsCommand.RaiseCanExecuteChanged();
 
                 //clean up the instance (it could be using a lot of memory)
                 GC.Collect(GC.MaxGeneration, GCCollectionMode.Optimized);
@@ -152,12 +157,13 @@ namespace CalnoLor.Presenters
 
         private void ExecuteCloseAllButThisTab(int? tabIndex)
         {
+            // As in ExecuteCloseTab, a null tabIndex (from the interface) means the active tab.
+            tabIndex = tabIndex ?? Tabs[SelectedIndex].Index;
             // The loop runs backwards so that removing a tab does not shift the tabs still to be
             // visited.
             for (int i = Tabs.Count - 1; i >= 0; i--)
             {
-                // A null tabIndex closes every tab.
-                if (Tabs[i].Index != tabIndex || tabIndex == null)
+                if (Tabs[i].Index != tabIndex)
                     ExecuteCloseTab(Tabs[i].Index);
             }
         }
@@ -290,6 +296,12 @@ namespace CalnoLor.Presenters
                 {
                     _isSearching = value;
                     OnPropertyChanged("IsSearching");
+                    // Search events arrive on worker threads; the menus are told on the UI thread.
+                    _dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        SettingsCommand.RaiseCanExecuteChanged();
+                        AboutCommand.RaiseCanExecuteChanged();
+                    }));
                 }
             }
         }

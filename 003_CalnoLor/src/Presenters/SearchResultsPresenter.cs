@@ -176,7 +176,7 @@ namespace CalnoLor.Presenters
                         }
                     }
                 }
-            }, x => (!CanMultiSelect && _selectedFile != null && _selectedLine == null) || AnyFileSelected());
+            }, x => (!CanMultiSelect && _selectedFile != null && _selectedLine == null) || (CanMultiSelect && AnyFileSelected()));
             DeleteCmd = new DelegateCommand<object>(x =>
             {
                 if (CanMultiSelect)
@@ -195,7 +195,7 @@ namespace CalnoLor.Presenters
                     //Remove selected file from the Search Results grid
                     RemoveCmd.Execute(x);
                 }
-            }, x => (!CanMultiSelect && _selectedFile != null && _selectedLine == null) || AnyFileSelected());
+            }, x => (!CanMultiSelect && _selectedFile != null && _selectedLine == null) || (CanMultiSelect && AnyFileSelected()));
             ExpandCmd = new DelegateCommand<object>(x =>
             {
                 foreach (var file in Files)
@@ -321,9 +321,10 @@ namespace CalnoLor.Presenters
             {
                 _canMultiSelect = value;
                 OnPropertyChanged("CanMultiSelect");
-                // Only the select all and select none states are refreshed here.
                 SelectAllCmd.RaiseCanExecuteChanged();
                 SelectNoneCmd.RaiseCanExecuteChanged();
+                SelectInverseCmd.RaiseCanExecuteChanged();
+                RaiseCanExecuteChanged();
             }
         }
 
@@ -379,8 +380,8 @@ namespace CalnoLor.Presenters
         }
 
         /// <summary>
-        /// Refreshes the commands whose enabled state depends on the current selection; called
-        /// after every selection change.
+        /// Refreshes the commands whose enabled state depends on the current selection or the
+        /// multi-select mode; called after every change of either.
         /// </summary>
         private void RaiseCanExecuteChanged()
         {
@@ -388,11 +389,16 @@ namespace CalnoLor.Presenters
             OpenUsingExternalViewerCmd.RaiseCanExecuteChanged();
             OpenContainingFolderCmd.RaiseCanExecuteChanged();
             OpenCmdPromptHereCmd.RaiseCanExecuteChanged();
+            CopyFileCmd.RaiseCanExecuteChanged();
             CopyFilenameCmd.RaiseCanExecuteChanged();
             CopyFolderCmd.RaiseCanExecuteChanged();
             CopyFullFilenameCmd.RaiseCanExecuteChanged();
             RemoveCmd.RaiseCanExecuteChanged();
             DeleteCmd.RaiseCanExecuteChanged();
+            FilePropertiesCmd.RaiseCanExecuteChanged();
+            ToggleBookmarkCmd.RaiseCanExecuteChanged();
+            NextBookmarkCmd.RaiseCanExecuteChanged();
+            CheckUncheckCmd.RaiseCanExecuteChanged();
         }
 
         public DelegateCommand<object> OpenUsingDefaultViewerCmd { get; private set; }

@@ -182,7 +182,8 @@ namespace CalnoLor.Views
                             this.Dispatcher.BeginInvoke(
                                 new Action(() =>
                                 {
-                                    TreeListViewItem lineNode = fileNode.ContainerFromIndex<TreeListViewItem>(i);
+                                    // The file's container may still be missing, and then nothing is selected.
+                                    TreeListViewItem lineNode = fileNode?.ContainerFromIndex<TreeListViewItem>(i);
                                     if (lineNode != null)
                                     {
                                         lineNode.IsSelected = true;
