@@ -6,7 +6,7 @@
 // request that it cannot read gets a SOAP fault.
 //
 // Start: dotnet run --project stubs/UpdateService -- LATEST_VERSION "DESCRIPTION" [PREFIX]
-// (PREFIX defaults to http://localhost:8733/, the address in 003_CalnoLor/App.config). It serves
+// (PREFIX defaults to http://localhost:8733/, the address in CalnoLor/App.config). It serves
 // until Enter is pressed in its terminal, or, without one, until it is ended.
 using System;
 using System.IO;
