@@ -206,7 +206,7 @@ namespace VelteNor.Controller {
 			}
 		}
 
-		public void Linesfound(object sender, LinesFoundEventArgs eventArgs)
+		public void LinesFound(object sender, LinesFoundEventArgs eventArgs)
 		{
 			if ( _linesFound != null ) {
 				_linesFound(sender, eventArgs);

@@ -13,7 +13,7 @@ namespace VelteNor.Model
 {
     /// <summary>
     /// Takes files from FilesToSearch on its own thread until the queue is complete or Stop is
-    /// called, and raises Linesfound for each file that has matches. TextSearchCompleted is raised
+    /// called, and raises LinesFound for each file that has matches. TextSearchCompleted is raised
     /// once when the thread ends.
     /// </summary>
     public class LineIterator : ILineIterator, IDisposable
@@ -97,7 +97,7 @@ namespace VelteNor.Model
             }
             if (lines.Count > 0 && !token.IsCancellationRequested)
             {
-                _eventPublisher.Linesfound(this, new LinesFoundEventArgs(file.SearchIndex, file.FileName, lines));
+                _eventPublisher.LinesFound(this, new LinesFoundEventArgs(file.SearchIndex, file.FileName, lines));
             }
         }
 

@@ -32,10 +32,7 @@ namespace VelteNor.Common.Interfaces
 
         event EventHandler<ReportProgressEventArgs> OnReportProgress;
 
-        /// <summary>
-        /// Spelled Linesfound, unlike its event OnLinesFound.
-        /// </summary>
-        void Linesfound(object sender, LinesFoundEventArgs eventArgs);
+        void LinesFound(object sender, LinesFoundEventArgs eventArgs);
 
 
         event EventHandler<LinesFoundEventArgs> OnLinesFound;
