@@ -41,7 +41,7 @@ namespace CalnoLor
                 splash.Show(true);
                 // A background thread, so the pipe listener never keeps the process alive after
                 // the application exits.
-                Thread t = new Thread(new ThreadStart(StartNamePipeServer)) { IsBackground = true };
+                Thread t = new Thread(new ThreadStart(StartNamedPipeServer)) { IsBackground = true };
                 t.Start();
                 CalnoLor.App app = new CalnoLor.App();
                 app.InitializeComponent();
@@ -79,7 +79,7 @@ namespace CalnoLor
 
         private static bool isCreatedNew = false;
 
-        private static void StartNamePipeServer()
+        private static void StartNamedPipeServer()
         {
             // Each connection gets a single Read of at most 65535 bytes, which is 32767 UTF-16
             // characters.

@@ -260,11 +260,11 @@ namespace VelteNor.Model
             // CreateText fails when the folder is missing; CreateDirectory does nothing if the
             // folder already exists.
             Directory.CreateDirectory(Path.GetDirectoryName(_configFile));   
-            var x = new XmlSerializer(typeof (Configuration));
+            var serializer = new XmlSerializer(typeof (Configuration));
             // CreateText replaces the whole file on every save.
             using (var writer = File.CreateText(_configFile))
             {
-                x.Serialize(writer, this);
+                serializer.Serialize(writer, this);
                 writer.Flush();
                 writer.Close();
             }
@@ -278,54 +278,54 @@ namespace VelteNor.Model
         {
             if (File.Exists(_configFile))
             {
-                var x = new XmlSerializer(typeof (Configuration));
+                var serializer = new XmlSerializer(typeof (Configuration));
                 using (var reader = File.OpenText(_configFile))
                 {
                     // A malformed file makes Deserialize throw InvalidOperationException, which is
                     // not caught here.
-                    var iConfiguration = (Configuration) x.Deserialize(reader);
+                    var stored = (Configuration) serializer.Deserialize(reader);
                     reader.Close();
-                    ExternalViewer = iConfiguration.ExternalViewer;
-                    ExternalViewerArgs = iConfiguration.ExternalViewerArgs;
-                    TxtFileNumBytes = iConfiguration.TxtFileNumBytes;
-                    TxtFilePercent = iConfiguration.TxtFilePercent;
-                    SearchHistoryCount = iConfiguration.SearchHistoryCount;
-                    LastSearchString = iConfiguration.LastSearchString;
-                    LastSearchPath = iConfiguration.LastSearchPath;
-                    LastIncludeMasks = iConfiguration.LastIncludeMasks;
-                    LastExcludeMasks = iConfiguration.LastExcludeMasks;
-                    UseRegEx = iConfiguration.UseRegEx;
-                    CaseSensitive = iConfiguration.CaseSensitive;
-                    SubFolders = iConfiguration.SubFolders;
-                    WholeWord = iConfiguration.WholeWord;
-                    TrimContent = iConfiguration.TrimContent;
-                    TrimLength = iConfiguration.TrimLength;
-                    SingleInstance = iConfiguration.SingleInstance;
-                    LastUpdateCheck = iConfiguration.LastUpdateCheck;
+                    ExternalViewer = stored.ExternalViewer;
+                    ExternalViewerArgs = stored.ExternalViewerArgs;
+                    TxtFileNumBytes = stored.TxtFileNumBytes;
+                    TxtFilePercent = stored.TxtFilePercent;
+                    SearchHistoryCount = stored.SearchHistoryCount;
+                    LastSearchString = stored.LastSearchString;
+                    LastSearchPath = stored.LastSearchPath;
+                    LastIncludeMasks = stored.LastIncludeMasks;
+                    LastExcludeMasks = stored.LastExcludeMasks;
+                    UseRegEx = stored.UseRegEx;
+                    CaseSensitive = stored.CaseSensitive;
+                    SubFolders = stored.SubFolders;
+                    WholeWord = stored.WholeWord;
+                    TrimContent = stored.TrimContent;
+                    TrimLength = stored.TrimLength;
+                    SingleInstance = stored.SingleInstance;
+                    LastUpdateCheck = stored.LastUpdateCheck;
                     // Taking the stored Id keeps it stable across runs; the Guid made in the
                     // constructor survives only when no file exists.
-                    Id = iConfiguration.Id;
-                    WindowState = iConfiguration.WindowState;
-                    Left = iConfiguration.Left;
-                    Top = iConfiguration.Top;
-                    Height = iConfiguration.Height;
-                    Width = iConfiguration.Width;
+                    Id = stored.Id;
+                    WindowState = stored.WindowState;
+                    Left = stored.Left;
+                    Top = stored.Top;
+                    Height = stored.Height;
+                    Width = stored.Width;
 
                     // Clear and AddRange keep the same list objects, so references to these lists
                     // stay valid across a load.
                     InvalidTextExtensions.Clear();
-                    InvalidTextExtensions.AddRange(iConfiguration.InvalidTextExtensions);
+                    InvalidTextExtensions.AddRange(stored.InvalidTextExtensions);
                     ValidTextExtensions.Clear();
-                    ValidTextExtensions.AddRange(iConfiguration.ValidTextExtensions);
+                    ValidTextExtensions.AddRange(stored.ValidTextExtensions);
                     SearchStringHistory.Clear();
-                    SearchStringHistory.AddRange(iConfiguration.SearchStringHistory);
+                    SearchStringHistory.AddRange(stored.SearchStringHistory);
                     SearchPathHistory.Clear();
-                    SearchPathHistory.AddRange(iConfiguration.SearchPathHistory);
+                    SearchPathHistory.AddRange(stored.SearchPathHistory);
                     IncMasksHistory.Clear();
-                    IncMasksHistory.AddRange(iConfiguration.IncMasksHistory);
+                    IncMasksHistory.AddRange(stored.IncMasksHistory);
                     ExcMasksHistory.Clear();
-                    ExcMasksHistory.AddRange(iConfiguration.ExcMasksHistory);
-                    iConfiguration = null;
+                    ExcMasksHistory.AddRange(stored.ExcMasksHistory);
+                    stored = null;
                 }
             }
             else

@@ -66,13 +66,13 @@ namespace VelteNor.Model
                 }
             }
             int charsRead = 0;
-            int charsIgnoredReadDuringSeek = 0;
+            int tailCharsRead = 0;
             int numInvalidChars = 0;
             decimal percent = 0;
-            char[] chars1;
-            char[] chars2;
-            chars1 = new char[_configuration.TxtFileNumBytes];
-            chars2 = new char[_configuration.TxtFileNumBytes];
+            char[] headChars;
+            char[] tailChars;
+            headChars = new char[_configuration.TxtFileNumBytes];
+            tailChars = new char[_configuration.TxtFileNumBytes];
 
             try
             {
@@ -80,7 +80,7 @@ namespace VelteNor.Model
                 {
                     using (var sr = new StreamReader(fs, Encoding.Default, true, _configuration.TxtFileNumBytes))
                     {
-                        charsRead = sr.Read(chars1, 0, chars1.Length);
+                        charsRead = sr.Read(headChars, 0, headChars.Length);
 
                         // An empty file is not text and is not recorded in the statistics.
                         if (charsRead <= 0)
@@ -88,7 +88,7 @@ namespace VelteNor.Model
 
                         for (int i = 0; i < charsRead; i++)
                         {
-                            if (IsInvalidChar(chars1[i]))
+                            if (IsInvalidChar(headChars[i]))
                                 numInvalidChars++;
                         }
 
@@ -106,16 +106,16 @@ namespace VelteNor.Model
                                 fs.Seek(numToSeek * -1, SeekOrigin.End);
                                 // The reader may still hold decoded characters of the head.
                                 sr.DiscardBufferedData();
-                                charsIgnoredReadDuringSeek = sr.Read(chars2, 0, chars2.Length);
+                                tailCharsRead = sr.Read(tailChars, 0, tailChars.Length);
 
                             }
-                            for (int i = 0; i < charsIgnoredReadDuringSeek; i++)
+                            for (int i = 0; i < tailCharsRead; i++)
                             {
-                                if (IsInvalidChar(chars2[i]))
+                                if (IsInvalidChar(tailChars[i]))
                                     numInvalidChars++;
                             }
 
-                            percent = ((decimal)numInvalidChars / (charsRead + charsIgnoredReadDuringSeek)) * 100;
+                            percent = ((decimal)numInvalidChars / (charsRead + tailCharsRead)) * 100;
                         }
                     }
                 }

@@ -26,10 +26,10 @@ namespace CalnoLor.Presenters
         private int _searchErrors;
         private bool _onlySearchFiles;
 
-        public StatusBarPresenter(IController conroller)
+        public StatusBarPresenter(IController controller)
         {
             // Get the event publisher
-            _eventPublisher = conroller.GetService<IEventPublisher>();
+            _eventPublisher = controller.GetService<IEventPublisher>();
 
             // Subscribe events
             _eventPublisher.OnInitializeSearch += _eventPublisher_OnInitializeSearch;

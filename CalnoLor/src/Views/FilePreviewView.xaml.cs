@@ -17,13 +17,13 @@ namespace CalnoLor.Views
     {
         private string _currentFileName;
 
-        private HighlightWordTransformer _wordTransfomer;
+        private HighlightWordTransformer _wordTransformer;
 
         public FilePreviewView()
         {
             this.InitializeComponent();
-            this._wordTransfomer = new HighlightWordTransformer(this.txtEditor.TextArea.TextView);
-            this.txtEditor.TextArea.TextView.LineTransformers.Add(this._wordTransfomer);
+            this._wordTransformer = new HighlightWordTransformer(this.txtEditor.TextArea.TextView);
+            this.txtEditor.TextArea.TextView.LineTransformers.Add(this._wordTransformer);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace CalnoLor.Views
                 try
                 {
                     Line line = p.SelectedLine;
-                    this._wordTransfomer.SelectedLine = line;
+                    this._wordTransformer.SelectedLine = line;
                     this.txtEditor.ScrollTo(line.LineNumber, line.LineStats[0].ActualOffset);
                     this.txtEditor.TextArea.Caret.Line = line.LineNumber;
                     // Caret columns start at 1, so an ActualOffset of 4 puts the caret at column
@@ -115,7 +115,7 @@ namespace CalnoLor.Views
         private void Reset()
         {
             this.txtEditor.Clear();
-            this._wordTransfomer.SelectedLine = null;
+            this._wordTransformer.SelectedLine = null;
             this._currentFileName = null;
         }
 
