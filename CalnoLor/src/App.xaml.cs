@@ -41,8 +41,7 @@ namespace CalnoLor
                 splash.Show(true);
                 // A background thread, so the pipe listener never keeps the process alive after
                 // the application exits.
-                Thread t = new Thread(new ThreadStart(StartNamedPipeServer)) { IsBackground = true };
-                t.Start();
+                new Thread(new ThreadStart(StartNamedPipeServer)) { IsBackground = true }.Start();
                 CalnoLor.App app = new CalnoLor.App();
                 app.InitializeComponent();
                 app.Run();
@@ -95,7 +94,7 @@ namespace CalnoLor
                     pipeServer.WaitForConnection();
                     try
                     {
-                        int length = pipeServer.Read(recBuff, 0, 65535);
+                        int length = pipeServer.Read(recBuff, 0, recBuff.Length);
                         if (length > 0)
                         {
                             searchPath = Encoding.Unicode.GetString(recBuff, 0, length);

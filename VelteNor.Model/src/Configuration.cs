@@ -325,7 +325,6 @@ namespace VelteNor.Model
                     IncMasksHistory.AddRange(stored.IncMasksHistory);
                     ExcMasksHistory.Clear();
                     ExcMasksHistory.AddRange(stored.ExcMasksHistory);
-                    stored = null;
                 }
             }
             else

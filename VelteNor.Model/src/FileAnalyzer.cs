@@ -69,10 +69,8 @@ namespace VelteNor.Model
             int tailCharsRead = 0;
             int numInvalidChars = 0;
             decimal percent = 0;
-            char[] headChars;
-            char[] tailChars;
-            headChars = new char[_configuration.TxtFileNumBytes];
-            tailChars = new char[_configuration.TxtFileNumBytes];
+            char[] headChars = new char[_configuration.TxtFileNumBytes];
+            char[] tailChars = new char[_configuration.TxtFileNumBytes];
 
             try
             {

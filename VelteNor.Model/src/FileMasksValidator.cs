@@ -15,8 +15,7 @@ namespace VelteNor.Model
                 var arrMasks = masks.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var item in arrMasks)
                 {
-                    var pattern = new SearchPattern(item.Trim(), true);
-                    pattern = null;
+                    new SearchPattern(item.Trim(), true);
                 }
             }
             catch (Exception err)

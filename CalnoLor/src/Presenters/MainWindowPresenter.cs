@@ -51,8 +51,7 @@ namespace CalnoLor.Presenters
             if (DateTime.Now.Subtract(Global.Configuration.LastUpdateCheck).TotalHours > 24)
             {
                 Global.Configuration.LastUpdateCheck = DateTime.Now;
-                Action f = new Action(CheckForUpdates);
-                f.BeginInvoke(null, null);
+                new Action(CheckForUpdates).BeginInvoke(null, null);
             }
         }
 
@@ -189,21 +188,21 @@ namespace CalnoLor.Presenters
                 // Only the single item added at NewStartingIndex is subscribed, so publishers are
                 // expected to be added one at a time.
                 IEventPublisher eventPublisher = Global.EventPublishers[e.NewStartingIndex];
-                ((IModelEvents)eventPublisher).OnGetIdentifier += currentPublisher_OnGetIdentifier;
-                ((IUIEvents)eventPublisher).OnInitializeSearch += currentPublisher_OnInitializeSearch;
-                ((IModelEvents)eventPublisher).OnSearchCompleted += currentPublisher_OnSearchCompleted;
-                ((IModelEvents)eventPublisher).OnHandleException += currentPublisher_OnHandleException;
-                ((IUIEvents)eventPublisher).OnStopSearch += currentPublisher_OnStopSearch;
+                eventPublisher.OnGetIdentifier += currentPublisher_OnGetIdentifier;
+                eventPublisher.OnInitializeSearch += currentPublisher_OnInitializeSearch;
+                eventPublisher.OnSearchCompleted += currentPublisher_OnSearchCompleted;
+                eventPublisher.OnHandleException += currentPublisher_OnHandleException;
+                eventPublisher.OnStopSearch += currentPublisher_OnStopSearch;
             }
             else if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems.Count > 0)
             {
                 // Only the first removed item is unsubscribed.
                 IEventPublisher eventPublisher = (IEventPublisher)e.OldItems[0];
-                ((IModelEvents)eventPublisher).OnGetIdentifier -= currentPublisher_OnGetIdentifier;
-                ((IUIEvents)eventPublisher).OnInitializeSearch -= currentPublisher_OnInitializeSearch;
-                ((IModelEvents)eventPublisher).OnSearchCompleted -= currentPublisher_OnSearchCompleted;
-                ((IModelEvents)eventPublisher).OnHandleException -= currentPublisher_OnHandleException;
-                ((IUIEvents)eventPublisher).OnStopSearch -= currentPublisher_OnStopSearch;
+                eventPublisher.OnGetIdentifier -= currentPublisher_OnGetIdentifier;
+                eventPublisher.OnInitializeSearch -= currentPublisher_OnInitializeSearch;
+                eventPublisher.OnSearchCompleted -= currentPublisher_OnSearchCompleted;
+                eventPublisher.OnHandleException -= currentPublisher_OnHandleException;
+                eventPublisher.OnStopSearch -= currentPublisher_OnStopSearch;
             }
         }
 

@@ -229,10 +229,10 @@ namespace CalnoLor.Presenters
                 if (SearchAndAdd(ExcludeMasksHistory, ExcludeMasks)) ExcMasksIndex = 0;
                 // The saved histories get the same ordering and truncation as the on-screen lists,
                 // but they are kept as separate lists and are updated independently.
-                SearchAndAdd((IList<string>)_configuration.SearchStringHistory, SearchString);
-                SearchAndAdd((IList<string>)_configuration.SearchPathHistory, SearchPath);
-                SearchAndAdd((IList<string>)_configuration.IncMasksHistory, IncludeMasks);
-                SearchAndAdd((IList<string>)_configuration.ExcMasksHistory, ExcludeMasks);
+                SearchAndAdd(_configuration.SearchStringHistory, SearchString);
+                SearchAndAdd(_configuration.SearchPathHistory, SearchPath);
+                SearchAndAdd(_configuration.IncMasksHistory, IncludeMasks);
+                SearchAndAdd(_configuration.ExcMasksHistory, ExcludeMasks);
                 _configuration.LastSearchString = SearchString;
                 _configuration.LastSearchPath = SearchPath;
                 _configuration.LastIncludeMasks = IncludeMasks;

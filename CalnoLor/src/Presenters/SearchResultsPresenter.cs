@@ -462,8 +462,7 @@ namespace CalnoLor.Presenters
                     //Auto-expand the results only if a single result exists
                     if (Files.Count == 1)
                     {
-                        // Files.Count is 1 inside this branch, so this always sets true.
-                        Files[0].IsExpanded = Files.Count == 1;
+                        Files[0].IsExpanded = true;
                     }
                 }), DispatcherPriority.Background);
             }
