@@ -69,22 +69,21 @@ namespace CalnoLor.Presenters
                 // The callback runs on a WCF thread, not the UI thread. The version text is stored
                 // before the flag is raised, so anything reacting to IsUpdateAvailable already
                 // finds it set.
-                client.BeginCheckUpdate(Global.Configuration.Id, version, async =>
+                client.BeginCheckUpdate(Global.Configuration.Id, version, asyncResult =>
                 {
                     // Any error while reading the reply is swallowed, so a failed update check
                     // never reaches the user.
                     try
                     {
-                        WSR.UpdateResult up = client.EndCheckUpdate(async);
+                        WSR.UpdateResult result = client.EndCheckUpdate(asyncResult);
                         client.Close();
-                        if (up.UpdateAvailable)
+                        if (result.UpdateAvailable)
                         {
-                            _newVersionInfo = up.NewVersionInfo;
+                            _newVersionInfo = result.NewVersionInfo;
                             IsUpdateAvailable = true;
                         }
                     }
                     catch { client.Abort(); }
-                    return;
                 }, null);
             }
             catch { }

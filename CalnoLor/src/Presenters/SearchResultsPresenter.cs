@@ -343,37 +343,37 @@ namespace CalnoLor.Presenters
 
         public ListSortDirection SortColumn(string headerName)
         {
-            string filter = string.Empty;
+            string propertyName = string.Empty;
             if (headerName == SearchResultsRes.FileHeader)
             {
-                filter = "FileName";
+                propertyName = "FileName";
             }
             else if (headerName == SearchResultsRes.FolderHeader)
             {
-                filter = "Folder";
+                propertyName = "Folder";
             }
             else if (headerName == SearchResultsRes.FileTypeHeader)
             {
-                filter = "FileType";
+                propertyName = "FileType";
             }
             else if (headerName == SearchResultsRes.MatchesHeader)
             {
-                filter = "Matches";
+                propertyName = "Matches";
             }
             // Unknown headers leave the sort unchanged and report ascending.
-            if (filter != string.Empty)
+            if (propertyName != string.Empty)
             {
                 // Clicking the header already sorted ascending switches to descending; any other
                 // click, including one on a descending column, sorts ascending.
                 SortDescription sd = _filesView.SortDescriptions[0];
                 var sortDirection = ListSortDirection.Ascending;
                 //Reverse the sort order if the column to be sorted is same.
-                if (sd.PropertyName == filter && sd.Direction == sortDirection)
+                if (sd.PropertyName == propertyName && sd.Direction == sortDirection)
                 {
                     sortDirection = ListSortDirection.Descending;
                 }
                 _filesView.SortDescriptions.Clear();
-                _filesView.SortDescriptions.Add(new SortDescription(filter, sortDirection));
+                _filesView.SortDescriptions.Add(new SortDescription(propertyName, sortDirection));
                 return sortDirection;
             }
             return ListSortDirection.Ascending;

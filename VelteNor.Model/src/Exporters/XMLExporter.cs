@@ -15,7 +15,7 @@ namespace VelteNor.Model.Exporters
             // The search string and line contents go in CDATA, so markup characters in them are
             // written as-is. XElement ignores a null from AddLines, which leaves that File element
             // with no Lines child.
-            var xDocument = new XElement("Results",
+            var results = new XElement("Results",
                                 new XElement("SearchOptions", 
                                     new XElement("TextToFind", new XCData(args.SearchString)), 
                                     new XElement("SearchFolder", args.SearchFolder)),
@@ -23,7 +23,7 @@ namespace VelteNor.Model.Exporters
                                     args.SearchedResults.Select(result => new XElement("File", 
                                                                             new XAttribute("Name", result.FileName),
                                                                             AddLines(result)))));
-            xDocument.Save(args.FileName);
+            results.Save(args.FileName);
         }
 
         private static XElement AddLines(SearchedResult result)
